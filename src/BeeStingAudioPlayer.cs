@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityAtoms.BaseAtoms;
+
+/// <summary>
+/// One-shot plays let hits close together overlap instead of cutting each other off.
+/// </summary>
+public class BeeStingAudioPlayer : MonoBehaviour
+{
+    public VoidEvent onSting;
+
+    void Start()
+    {
+        var audioSource = GetComponent<AudioSource>();
+
+        onSting.Register(delegate
+        {
+            // Any enemy's onSting event triggers it, so every hit plays one sound.
+            Debug.Log("stung");
+            audioSource.PlayOneShot(audioSource.clip);
+        });
+    }
+}
