@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityAtoms.BaseAtoms;
-using BehaviorDesigner.Runtime;  
-using BehaviorDesigner.Runtime.Tasks;  
 
 public class EnemyController : MonoBehaviour
 {
