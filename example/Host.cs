@@ -213,7 +213,7 @@ public static class Host
         spawner.waypoints = lanes[0];
         spawner.spawnManagerData = Asset<SpawnManagerScriptableObject>();
         spawner.spawnManagerData.prefabName = "Ant";
-        spawner.spawnManagerData.numberOfPrefabsToSpawn = 4;
+        spawner.spawnManagerData.numberOfPrefabsToSpawn = 5;
         spawner.spawnManagerData.spawnInterval = 2;
 
         var stingSound = new GameObject("BeeStingAudio");

@@ -66,6 +66,9 @@ namespace UnityEngine
             return copy;
         }
 
+        public static T[] FindObjectsOfType<T>() =>
+            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
+
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.doomed.Add(obj);
     }
@@ -135,7 +138,7 @@ namespace UnityEngine
     }
 
     /// <summary>World positions are stored; the parent is only the hierarchy.</summary>
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         readonly List<Transform> children = new List<Transform>();
         Transform _parent;
