@@ -28,6 +28,7 @@ public static class Host
     public static void Run(string command)
     {
         var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var hud = GameObject.Find("HUD")?.GetComponent<UIDocument>().rootVisualElement;
         switch (words.FirstOrDefault())
         {
             case "click":
@@ -35,16 +36,16 @@ public static class Host
                 Engine.RunFrame(Step);
                 break;
             case "press":
-                Hud()?.Q<Button>(words[1])?.Press();
+                hud?.Q<Button>(words[1])?.Press();
                 break;
             case "wait":
                 for (var frames = Math.Round(Number(words[1]) / Step); frames > 0; frames--)
                     Engine.RunFrame(Step);
                 break;
             case "show":
-                if (Hud() == null)
+                if (hud == null)
                     Console.WriteLine("no HUD");
-                foreach (var element in Hud()?.Descendants().Where(e => e.name != null) ?? new VisualElement[0])
+                foreach (var element in hud?.Descendants().Where(e => e.name != null) ?? new VisualElement[0])
                     Console.WriteLine(element.name + (element is TextElement t ? " \"" + t.text + "\"" : "") +
                                       (element.visible ? " visible" : " hidden") +
                                       (element.enabledSelf ? " enabled" : " disabled"));
@@ -53,8 +54,6 @@ public static class Host
     }
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
-
-    static VisualElement Hud() => GameObject.Find("HUD")?.GetComponent<UIDocument>().rootVisualElement;
 
     static string DataFile(string path) => Path.Combine(AppContext.BaseDirectory, path);
 

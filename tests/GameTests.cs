@@ -46,7 +46,9 @@ public class GameTests
 
     static FlowerTower Tower(string name) => GameObject.Find(name).GetComponent<FlowerTower>();
 
-    static int Spawned(string lane) => GameObject.Find(lane).transform.Cast<Transform>().First().Cast<Transform>().Count();
+    /// <summary>The enemies that the SpawnManager put at the lane's first waypoint.</summary>
+    static Transform[] Spawned(string lane) =>
+        GameObject.Find(lane).transform.Cast<Transform>().First().Cast<Transform>().ToArray();
 
     [Fact]
     public void AClickOnTheStartScreenLoadsTheGame()
@@ -65,11 +67,11 @@ public class GameTests
         Assert.NotNull(GameObject.Find("Ant1"));
         Assert.Null(GameObject.Find("Ant2"));
         Run("wait 1");
-        Assert.Equal((1, 0), (Spawned("Lane 0"), Spawned("Lane 1")));
+        Assert.Equal((1, 0), (Spawned("Lane 0").Length, Spawned("Lane 1").Length));
         Run("wait 4");
         Assert.NotNull(GameObject.Find("Ant3"));
-        Assert.Equal((3, 1), (Spawned("Lane 0"), Spawned("Lane 1")));
-        var enemy = GameObject.Find("Lane 1").transform.Cast<Transform>().First().Cast<Transform>().First();
+        Assert.Equal((3, 1), (Spawned("Lane 0").Length, Spawned("Lane 1").Length));
+        var enemy = Spawned("Lane 1")[0];
         Assert.InRange(enemy.position.x, 0, 500 * 0.1f);
         Assert.Equal(8000, enemy.position.z, 0.1);
     }

@@ -20,6 +20,9 @@ namespace UnityEngine
             new HashSet<(SphereCollider, SphereCollider)>();
         static double now;
 
+        internal static IEnumerable<Component> ActiveComponents =>
+            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
+
         /// <summary>A left click at a screen point, seen by Input in the next frame.</summary>
         public static void Click(float x, float y)
         {
@@ -31,7 +34,7 @@ namespace UnityEngine
         {
             Time.deltaTime = step;
             now += step;
-            var components = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
+            var components = ActiveComponents.ToList();
             var behaviours = components.OfType<MonoBehaviour>().ToList();
             foreach (var behaviour in behaviours)
                 if (started.Add(behaviour))
@@ -101,13 +104,17 @@ namespace UnityEngine
                     if (Vector3.Distance(trigger.worldCenter, other.worldCenter) <= trigger.radius + other.radius)
                         touchingNow.Add((trigger, other));
             foreach (var (trigger, other) in touchingNow.Except(touching))
-                foreach (var behaviour in trigger.gameObject.components.OfType<MonoBehaviour>().ToList())
-                    Send(behaviour, "OnTriggerEnter", other);
+                SendAll(trigger, "OnTriggerEnter", other);
             foreach (var (trigger, other) in touching.Except(touchingNow))
                 if (trigger && other)
-                    foreach (var behaviour in trigger.gameObject.components.OfType<MonoBehaviour>().ToList())
-                        Send(behaviour, "OnTriggerExit", other);
+                    SendAll(trigger, "OnTriggerExit", other);
             touching = touchingNow;
+        }
+
+        static void SendAll(Component trigger, string message, Collider other)
+        {
+            foreach (var behaviour in trigger.gameObject.components.OfType<MonoBehaviour>().ToList())
+                Send(behaviour, message, other);
         }
     }
 
@@ -147,8 +154,8 @@ namespace UnityEngine
         {
             hitInfo = default;
             direction = direction * (1 / direction.magnitude);
-            foreach (var sphere in Engine.objects.Where(o => o.activeInHierarchy && (layerMask >> o.layer & 1) == 1)
-                         .SelectMany(o => o.components).OfType<SphereCollider>())
+            foreach (var sphere in Engine.ActiveComponents.OfType<SphereCollider>()
+                         .Where(s => (layerMask >> s.gameObject.layer & 1) == 1))
             {
                 if (sphere.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
                     continue;

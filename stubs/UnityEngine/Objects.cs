@@ -52,8 +52,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer };
-            copy.active = original.active;
+            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active };
             copy.transform.parent = parent;
             copy.transform.position = original.transform.position;
             copy.transform.rotation = original.transform.rotation;
@@ -66,8 +65,7 @@ namespace UnityEngine
             return copy;
         }
 
-        public static T[] FindObjectsOfType<T>() =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
+        public static T[] FindObjectsOfType<T>() => Engine.ActiveComponents.OfType<T>().ToArray();
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.doomed.Add(obj);
