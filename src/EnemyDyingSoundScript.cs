@@ -8,6 +8,7 @@ public class EnemyDyingSoundScript : MonoBehaviour
 {
     public VoidEvent enemyKilled;
     public IntVariable playerHealth;
+    private System.Action playDying;
 
     void Start()
     {
@@ -15,10 +16,15 @@ public class EnemyDyingSoundScript : MonoBehaviour
 
         // Plays only while the honeycomb still has health, so no kill sounds play under the lose
         // screen.
-        enemyKilled.Register(delegate
+        enemyKilled.Register(playDying = delegate
         {
             if (playerHealth.Value > 0)
                 audioSource.PlayOneShot(audioSource.clip);
         });
+    }
+
+    void OnDestroy()
+    {
+        enemyKilled.Unregister(playDying);
     }
 }

@@ -48,6 +48,8 @@ public class FlowerTowerSelectorGui : MonoBehaviour
     public AudioClip loseSound;
 
     public VoidEvent bossKilled;
+    private System.Action<int> onHealthChanged;
+    private System.Action onBossKilled;
 
     private void LoadStartScreen()
     {
@@ -81,7 +83,7 @@ public class FlowerTowerSelectorGui : MonoBehaviour
         // AudioSource.
         buttonClickSound = gameObject.GetComponent<AudioSource>();
 
-        healthChanged.Register(delegate(int healthVal)
+        healthChanged.Register(onHealthChanged = delegate(int healthVal)
         {
             if (healthVal > 0)
             {
@@ -102,7 +104,7 @@ public class FlowerTowerSelectorGui : MonoBehaviour
             }
         });
 
-        bossKilled.Register(delegate
+        bossKilled.Register(onBossKilled = delegate
         {
             gameWon.visible = true;
             backgroundMusic.Stop();
@@ -111,6 +113,15 @@ public class FlowerTowerSelectorGui : MonoBehaviour
         });
 
         selectionChanged.Register(OnFlowerTowerSelectionChanged);
+    }
+
+    void OnDestroy()
+    {
+        // The event assets outlive the scene: a new game must not reach this destroyed HUD.
+        honeyChanged.Unregister(OnMoneyReceived);
+        healthChanged.Unregister(onHealthChanged);
+        bossKilled.Unregister(onBossKilled);
+        selectionChanged.Unregister(OnFlowerTowerSelectionChanged);
     }
 
     public void OnMoneyReceived(int newMoney)

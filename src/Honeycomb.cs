@@ -13,6 +13,11 @@ using UnityEngine;
             // The event's int payload is ignored; the variable is read instead.
             HealthChangedEvent.Register(CheckHealth);
         }
+
+        void OnDestroy()
+        {
+            HealthChangedEvent.Unregister(CheckHealth);
+        }
         
         /// <summary>
         /// Logs only; the lose screen is shown by FlowerTowerSelectorGui.

@@ -17,15 +17,21 @@ public class GameTests
     const string Press = "press purchaseAction";
 
     /// <summary>Goes on from where the game stands; returns what it printed.</summary>
-    static string Run(params string[] commands)
+    static string Run(params string[] commands) => Output(() =>
+    {
+        foreach (var command in commands)
+            Host.Run(command);
+    });
+
+    /// <summary>Returns what the action printed.</summary>
+    static string Output(Action action)
     {
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
         try
         {
-            foreach (var command in commands)
-                Host.Run(command);
+            action();
         }
         finally
         {
@@ -234,6 +240,17 @@ public class GameTests
         Assert.Contains("gameOver hidden", output);
         Assert.Contains("[audio] Music stops", output);
         Assert.Contains("[audio] HUD plays win", output);
+        var gui = GameObject.Find("HUD").GetComponent<FlowerTowerSelectorGui>();
+        var stung = GameObject.Find("BeeStingAudio").GetComponent<BeeStingAudioPlayer>().onSting;
+        var killed = GameObject.Find("EnemyDyingSound").GetComponent<EnemyDyingSoundScript>().enemyKilled;
         Assert.Contains("no HUD", Run("wait 5", "show"));
+        // The event assets outlive the scene; its destroyed scripts no longer answer them.
+        Assert.Equal("", Output(() =>
+        {
+            gui.bossKilled.Raise();
+            gui.healthChanged.Raise(0);
+            stung.Raise();
+            killed.Raise();
+        }));
     }
 }

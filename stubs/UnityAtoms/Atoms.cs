@@ -14,12 +14,21 @@ namespace UnityAtoms
     public class AtomEvent<T> : ScriptableObject
     {
         Action<T> handlers;
+        Action plainHandlers;
 
         public void Register(Action<T> handler) => handlers += handler;
 
-        public void Register(Action handler) => handlers += _ => handler();
+        public void Register(Action handler) => plainHandlers += handler;
 
-        public void Raise(T item) => handlers?.Invoke(item);
+        public void Unregister(Action<T> handler) => handlers -= handler;
+
+        public void Unregister(Action handler) => plainHandlers -= handler;
+
+        public void Raise(T item)
+        {
+            handlers?.Invoke(item);
+            plainHandlers?.Invoke();
+        }
     }
 
     public abstract class AtomFunction<T1, T2> : ScriptableObject
@@ -53,6 +62,8 @@ namespace UnityAtoms.BaseAtoms
         Action handlers;
 
         public void Register(Action handler) => handlers += handler;
+
+        public void Unregister(Action handler) => handlers -= handler;
 
         public void Raise() => handlers?.Invoke();
     }
