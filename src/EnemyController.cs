@@ -86,6 +86,9 @@ public class EnemyController : MonoBehaviour
     // to deal damage against the Honey
     public bool TakeDamage(int damageTaken)
     {   
+        // Already killed and waiting for Destroy: paid once, the bee only drops it.
+        if (health <= 0)
+            return true;
         health -= damageTaken;
         onSting.Raise();
         print("Ouch! Health remaining: " + health);

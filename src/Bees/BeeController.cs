@@ -101,11 +101,12 @@ namespace Bees
                     speed * Time.deltaTime);
 
                 // Attack
-                if (attackTimer <= 0)
+                if (attackTimer <= 0 && CheckIfReached())
                 {
                     transform.LookAt(_attackTarget.transform);
                     // Needs an EnemyController on the target; hits come at most once per
-                    // attackCooldownTime seconds.
+                    // attackCooldownTime seconds and only within attackRange, so a bee retargeted
+                    // while attacking flies to its new target first.
                     var attacked = _attackTarget.GetComponent<EnemyController>().TakeDamage(attack);
                     if (attacked)
                     {
