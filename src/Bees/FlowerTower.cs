@@ -33,21 +33,21 @@ public class FlowerTower : MonoBehaviour
             {
                 // Each bee starts at the tower, tilted -60 degrees about X, then moves by offset
                 // in the tower's local space.
-                var instantiate = Instantiate(beePrefab, transform.position, Quaternion.Euler(-60, 0, 0)); 
-                var beeController = instantiate.GetComponent<BeeController>();
-                instantiate.transform.Translate(offset, transform);
+                var bee = Instantiate(beePrefab, transform.position, Quaternion.Euler(-60, 0, 0)); 
+                var beeController = bee.GetComponent<BeeController>();
+                bee.transform.Translate(offset, transform);
                 beeController.flowerTower = this;
                 beeController.attack = attack;
                 // The home position is taken after the translate, so bees return to their raised
                 // spawn point and not the tower base.
-                instantiate.GetComponent<BeeController>().homePosition = instantiate.transform.position;
+                bee.GetComponent<BeeController>().homePosition = bee.transform.position;
                 beeController.yOffset = new Vector3(0, 500f, 0);
-                beeResidents.Add(instantiate);
+                beeResidents.Add(bee);
                 // Hands the current target to the new bee so it can join an attack already under
                 // way.
                 UpdateTarget(); 
                 print("New Bee instantiated! FlowerTower is " +
-                      instantiate.GetComponent<BeeController>().flowerTower);
+                      bee.GetComponent<BeeController>().flowerTower);
             }
             
             _beeCount = value;
